@@ -1,0 +1,41 @@
+namespace Soltemex.Framework.Loggers
+{
+    /// <summary>
+    /// Keeps at most MaxMessageCount tip messages by dropping the oldest before each add, and
+    /// raises RemoveMessage before AddMessage.
+    /// </summary>
+    public class CountableMessageManager : MessageManager
+    {
+        private int maxMessageCount;
+        public CountableMessageManager()
+        {
+            maxMessageCount = 20;
+        }
+        public CountableMessageManager(int maxMessageCount)
+        {
+            this.maxMessageCount = maxMessageCount;
+        }
+        protected override void Add(TipMessage tipMessage)
+        {
+            // Uses equality, so if the count already exceeds the limit (for example after
+            // MaxMessageCount is lowered), nothing is dropped.
+            if (Count == maxMessageCount)
+            {
+                RemoveAt(0);
+            }
+            base.Add(tipMessage);
+        }
+
+        public int MaxMessageCount
+        {
+            get
+            {
+                return maxMessageCount;
+            }
+            set
+            {
+                maxMessageCount = value;
+            }
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace PingUI
+{
+    using System.Windows;
+
+    /// <summary>
+    /// App.xaml 的交互逻辑
+    /// </summary>
+    public partial class App : Application
+    {
+    }
+}
