@@ -82,7 +82,7 @@ namespace PingUI
                 pathInfo.SubDirectory = DateTime.Now.ToString("yyyy-MM");
                 pathInfo.PrefixFileName = "net-i-[" + this.pingInfo.Ip + "]";
                 return pathInfo;
-            })));
+            })), null, null);
         }
 
         public PingInfo PingInfo
