@@ -17,9 +17,7 @@ namespace Soltemex.Framework.Loggers
         }
         protected override void Add(TipMessage tipMessage)
         {
-            // Uses equality, so if the count already exceeds the limit (for example after
-            // MaxMessageCount is lowered), nothing is dropped.
-            if (Count == maxMessageCount)
+            while (Count >= maxMessageCount)
             {
                 RemoveAt(0);
             }

@@ -111,6 +111,7 @@ namespace Soltemex.Framework.Loggers
         /// </summary>
         public void D(string message)
         {
+            if (!isDebug) return;
             lock (debugWriters)
             {
                 foreach (LogWriter wt in debugWriters)
@@ -121,6 +122,7 @@ namespace Soltemex.Framework.Loggers
         }
         public void D(string message, params object[] args)
         {
+            if (!isDebug) return;
             lock (debugWriters)
             {
                 foreach (LogWriter wt in debugWriters)
@@ -211,7 +213,7 @@ namespace Soltemex.Framework.Loggers
             }
         }
         /// <summary>
-        /// Only stored here; none of the shown logging methods read it.
+        /// Debug entries (D, and so the static Debug) are written only while this is true.
         /// </summary>
         public static bool IsDebug
         {
