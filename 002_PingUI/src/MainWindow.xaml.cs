@@ -183,6 +183,7 @@ namespace PingUI
                         foreach (var pingInfo in pingInfos)
                         {
                             this.AppendItemControl(pingInfo);
+                            this.changed = true;
                         }
                     }
                     catch (Exception ext)
@@ -211,7 +212,7 @@ namespace PingUI
         {
             if (this.changed)
             {
-                var result = MessageBox.Show("", "", MessageBoxButton.YesNoCancel);
+                var result = MessageBox.Show("主机列表已修改，是否先保存？", "提醒", MessageBoxButton.YesNoCancel);
                 if (result == MessageBoxResult.Cancel)
                 {
                     return;

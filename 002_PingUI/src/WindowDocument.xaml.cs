@@ -8,9 +8,6 @@ namespace PingUI
     /// </summary>
     public partial class WindowDocument : Window
     {
-        /// <summary>
-        /// Empty placeholder window; the markup holds no content yet.
-        /// </summary>
         public WindowDocument()
         {
             InitializeComponent();
