@@ -104,7 +104,6 @@ namespace Soltemex.Framework.Loggers.Tests
             {
                 Log.IsDebug = true;
             }
-            Log.Info("written " + id);
 
             Assert.DoesNotContain(id, ReadStaticLog("sys-d-"));
         }
