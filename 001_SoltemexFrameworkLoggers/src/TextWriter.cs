@@ -89,24 +89,21 @@ namespace Soltemex.Framework.Loggers
         {
             // 33 covers the 27-character timestamp, four spaces and the line break; message.Length
             // counts characters, not UTF-8 bytes.
-            if (writer.BaseStream.Length + message.Length + 33 >= setting.MaxFileSize)
+            lock (this)
             {
-                lock (this)
+                // Checked under the lock, as another thread may just have closed the stream to
+                // start a new file.
+                if (writer.BaseStream.Length + message.Length + 33 >= setting.MaxFileSize)
                 {
-                    // Rechecked under the lock so that two threads past the first test do not both
-                    // start a new file.
-                    if (writer.BaseStream.Length + message.Length + 33 >= setting.MaxFileSize)
+                    string fileName = GetFileName();
+                    if (this.fileName != fileName)
                     {
-                        string fileName = GetFileName();
-                        if (this.fileName != fileName)
-                        {
-                            this.fileName = fileName;
-                        }
-                        writer.Close();
-                        // Overwrites rather than appends, relying on GetFileName returning a name
-                        // with no file yet.
-                        writer = new StreamWriter(fileName, false, Encoding.UTF8);
+                        this.fileName = fileName;
                     }
+                    writer.Close();
+                    // Overwrites rather than appends, relying on GetFileName returning a name
+                    // with no file yet.
+                    writer = new StreamWriter(fileName, false, Encoding.UTF8);
                 }
             }
             lock (this)
@@ -128,20 +125,17 @@ namespace Soltemex.Framework.Loggers
         {
             // The limit is tested against the format string, not the formatted text, which may be
             // longer.
-            if (writer.BaseStream.Length + message.Length + 33 >= setting.MaxFileSize)
+            lock (this)
             {
-                lock (this)
+                if (writer.BaseStream.Length + message.Length + 33 >= setting.MaxFileSize)
                 {
-                    if (writer.BaseStream.Length + message.Length + 33 >= setting.MaxFileSize)
+                    string fileName = GetFileName();
+                    if (this.fileName != fileName)
                     {
-                        string fileName = GetFileName();
-                        if (this.fileName != fileName)
-                        {
-                            this.fileName = fileName;
-                        }
-                        writer.Close();
-                        writer = new StreamWriter(fileName, false, Encoding.UTF8);
+                        this.fileName = fileName;
                     }
+                    writer.Close();
+                    writer = new StreamWriter(fileName, false, Encoding.UTF8);
                 }
             }
             lock (this)

@@ -54,6 +54,32 @@ namespace Soltemex.Framework.Loggers.Tests
         }
 
         [Fact]
+        public void ThreadsWritingWhileOneStartsANewFileLoseNoLine()
+        {
+            TextWriter writer = CreateWriter(70);
+            System.Threading.Tasks.Task[] tasks = new System.Threading.Tasks.Task[4];
+            for (int t = 0; t < tasks.Length; t++)
+            {
+                tasks[t] = System.Threading.Tasks.Task.Factory.StartNew(() =>
+                {
+                    for (int i = 0; i < 250; i++)
+                    {
+                        writer.Write("line");
+                    }
+                }, System.Threading.Tasks.TaskCreationOptions.LongRunning);
+            }
+            System.Threading.Tasks.Task.WaitAll(tasks);
+            writer.Dispose();
+
+            int lines = 0;
+            foreach (string file in Directory.GetFiles(Path.Combine(root, "2026-12")))
+            {
+                lines += File.ReadAllLines(file).Length;
+            }
+            Assert.Equal(1000, lines);
+        }
+
+        [Fact]
         public void ANewWriterContinuesTheNewestFile()
         {
             Directory.CreateDirectory(Path.Combine(root, "2026-12"));
