@@ -111,9 +111,9 @@ namespace PingUI
             if (saveFileDialog.ShowDialog().GetValueOrDefault())
             {
                 string path = saveFileDialog.FileName;
-                using (System.IO.StreamWriter writer = new System.IO.StreamWriter(path, false, Encoding.UTF8))
+                try
                 {
-                    try
+                    using (System.IO.StreamWriter writer = new System.IO.StreamWriter(path, false, Encoding.UTF8))
                     {
                         // The template shows the format Import expects: a name, a half-width
                         // comma, then the IP, one host per line.
@@ -123,10 +123,10 @@ namespace PingUI
                         writer.Flush();
                         writer.Close();
                     }
-                    catch (Exception ext)
-                    {
-                        Soltemex.Framework.Loggers.Log.Error(ext);
-                    }
+                }
+                catch (Exception ext)
+                {
+                    Soltemex.Framework.Loggers.Log.Error(ext);
                 }
             }
         }
@@ -144,9 +144,9 @@ namespace PingUI
             {
                 List<PingInfo> pingInfos = new List<PingInfo>();
                 string path = openFileDialog.FileName;
-                using (System.IO.StreamReader reader = new System.IO.StreamReader(path, Encoding.UTF8))
+                try
                 {
-                    try
+                    using (System.IO.StreamReader reader = new System.IO.StreamReader(path, Encoding.UTF8))
                     {
                         string line = null;
                         int errCount = 0;
@@ -165,7 +165,7 @@ namespace PingUI
                             // rejected.
                             if (pis.Length == 2)
                             {
-                                if (this.regex.IsMatch(pis[1]))
+                                if (this.regex.IsMatch(pis[1]) && System.Net.IPAddress.TryParse(pis[1], out _))
                                 {
                                     PingInfo pingInfo = new PingInfo { Name = pis[0], Ip = pis[1] };
                                     pingInfos.Add(pingInfo);
@@ -186,10 +186,10 @@ namespace PingUI
                             this.changed = true;
                         }
                     }
-                    catch (Exception ext)
-                    {
-                        Soltemex.Framework.Loggers.Log.Error(ext);
-                    }
+                }
+                catch (Exception ext)
+                {
+                    Soltemex.Framework.Loggers.Log.Error(ext);
                 }
             }
         }
@@ -232,9 +232,9 @@ namespace PingUI
             {
                 List<PingInfo> pingInfos = new List<PingInfo>();
                 string path = openFileDialog.FileName;
-                using (System.IO.StreamReader reader = new System.IO.StreamReader(path, Encoding.UTF8))
+                try
                 {
-                    try
+                    using (System.IO.StreamReader reader = new System.IO.StreamReader(path, Encoding.UTF8))
                     {
                         string line = null;
                         int errCount = 0;
@@ -246,7 +246,7 @@ namespace PingUI
                             var pis = line.Split(',');
                             if (pis.Length == 2)
                             {
-                                if (this.regex.IsMatch(pis[1]))
+                                if (this.regex.IsMatch(pis[1]) && System.Net.IPAddress.TryParse(pis[1], out _))
                                 {
                                     PingInfo pingInfo = new PingInfo { Name = pis[0], Ip = pis[1] };
                                     pingInfos.Add(pingInfo);
@@ -275,10 +275,10 @@ namespace PingUI
                         this.pingInfos = pingInfos;
                         this.fileName = path;
                     }
-                    catch (Exception ext)
-                    {
-                        Soltemex.Framework.Loggers.Log.Error(ext);
-                    }
+                }
+                catch (Exception ext)
+                {
+                    Soltemex.Framework.Loggers.Log.Error(ext);
                 }
             }
         }
@@ -305,9 +305,9 @@ namespace PingUI
             }
             else
             {
-                using (System.IO.StreamWriter writer = new System.IO.StreamWriter(this.fileName, false, Encoding.UTF8))
+                try
                 {
-                    try
+                    using (System.IO.StreamWriter writer = new System.IO.StreamWriter(this.fileName, false, Encoding.UTF8))
                     {
                         foreach (var pingInfo in this.pingInfos)
                         {
@@ -322,10 +322,10 @@ namespace PingUI
                         MessageBox.Show("保存成功", "提醒", MessageBoxButton.OK, MessageBoxImage.Asterisk);
                         return true;
                     }
-                    catch (Exception ext)
-                    {
-                        Soltemex.Framework.Loggers.Log.Error(ext);
-                    }
+                }
+                catch (Exception ext)
+                {
+                    Soltemex.Framework.Loggers.Log.Error(ext);
                 }
             }
             return false;
@@ -340,9 +340,9 @@ namespace PingUI
             if (saveFileDialog.ShowDialog().GetValueOrDefault())
             {
                 string path = saveFileDialog.FileName;
-                using (System.IO.StreamWriter writer = new System.IO.StreamWriter(path, false, Encoding.UTF8))
+                try
                 {
-                    try
+                    using (System.IO.StreamWriter writer = new System.IO.StreamWriter(path, false, Encoding.UTF8))
                     {
                         foreach (var pingInfo in this.pingInfos)
                         {
@@ -358,10 +358,10 @@ namespace PingUI
                         MessageBox.Show("保存成功", "提醒", MessageBoxButton.OK, MessageBoxImage.Asterisk);
                         return true;
                     }
-                    catch (Exception ext)
-                    {
-                        Soltemex.Framework.Loggers.Log.Error(ext);
-                    }
+                }
+                catch (Exception ext)
+                {
+                    Soltemex.Framework.Loggers.Log.Error(ext);
                 }
             }
             return false;

@@ -38,14 +38,14 @@ namespace PingUI
         }
 
         /// <summary>
-        /// Closes only when the IP text is four dot-separated groups of one to three digits;
-        /// otherwise the dialog stays open and shows no message.
+        /// Closes only when the IP text is four dot-separated groups of one to three digits that
+        /// parse as an address; otherwise the dialog stays open and shows no message.
         /// </summary>
         private void Confirm()
         {
             var regex = new System.Text.RegularExpressions.Regex(@"^\d{1,3}\.\d{1,3}\.\d{1,3}\.\d{1,3}$",
                 System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-            if (regex.IsMatch(this.textBoxIP.Text))
+            if (regex.IsMatch(this.textBoxIP.Text) && System.Net.IPAddress.TryParse(this.textBoxIP.Text, out _))
             {
                 pingInfo = new PingInfo();
                 pingInfo.Name = this.textBoxName.Text;
