@@ -205,11 +205,21 @@ namespace PingUI
         }
 
         /// <summary>
+        /// Refused while a host is still watched, as delete is: clearing a card closes the log that
+        /// its worker still writes to.
         /// Yes saves first and stops if the save fails or is cancelled. No discards the changes,
         /// and Cancel leaves everything as it is.
         /// </summary>
         private void MenuItemOpenFile_Click(object sender, RoutedEventArgs e)
         {
+            foreach (ControlPing control in panelHost.Children)
+            {
+                if (control.Started)
+                {
+                    MessageBox.Show("请先停止网络监测!", "提醒", MessageBoxButton.OK, MessageBoxImage.Warning);
+                    return;
+                }
+            }
             if (this.changed)
             {
                 var result = MessageBox.Show("主机列表已修改，是否先保存？", "提醒", MessageBoxButton.YesNoCancel);
