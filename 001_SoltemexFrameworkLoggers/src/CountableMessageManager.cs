@@ -17,11 +17,15 @@ namespace Soltemex.Framework.Loggers
         }
         protected override void Add(TipMessage tipMessage)
         {
-            while (Count >= maxMessageCount)
+            // Locked so that two adds cannot both pass the count and exceed the maximum.
+            lock (this)
             {
-                RemoveAt(0);
+                while (Count >= maxMessageCount)
+                {
+                    RemoveAt(0);
+                }
+                base.Add(tipMessage);
             }
-            base.Add(tipMessage);
         }
 
         public int MaxMessageCount

@@ -55,6 +55,7 @@ namespace PingUI
                                 PingOptions options = new PingOptions(64, true);
                                 // Waits up to 1000 ms for a reply.
                                 reply = pingSender.Send(pingInfo.Address, 1000, buffer, options);
+                                pingSender.Dispose();
                                 if (reply.Status == IPStatus.Success)
                                 {
                                     status = NetStatus.Connected;
