@@ -57,26 +57,40 @@ namespace Soltemex.Framework.Loggers.Tests
         public void ThreadsWritingWhileOneStartsANewFileLoseNoLine()
         {
             TextWriter writer = CreateWriter(70);
-            System.Threading.Tasks.Task[] tasks = new System.Threading.Tasks.Task[4];
-            for (int t = 0; t < tasks.Length; t++)
+            System.Exception error = null;
+            System.Threading.Thread[] threads = new System.Threading.Thread[4];
+            for (int t = 0; t < threads.Length; t++)
             {
-                tasks[t] = System.Threading.Tasks.Task.Factory.StartNew(() =>
+                threads[t] = new System.Threading.Thread(() =>
                 {
-                    for (int i = 0; i < 250; i++)
+                    try
                     {
-                        writer.Write("line");
+                        for (int i = 0; i < 500; i++)
+                        {
+                            writer.Write("line");
+                        }
                     }
-                }, System.Threading.Tasks.TaskCreationOptions.LongRunning);
+                    catch (System.Exception e)
+                    {
+                        error = e;
+                    }
+                });
+                threads[t].Start();
             }
-            System.Threading.Tasks.Task.WaitAll(tasks);
+            foreach (System.Threading.Thread thread in threads)
+            {
+                thread.Join();
+            }
             writer.Dispose();
+
+            Assert.Null(error);
 
             int lines = 0;
             foreach (string file in Directory.GetFiles(Path.Combine(root, "2026-12")))
             {
                 lines += File.ReadAllLines(file).Length;
             }
-            Assert.Equal(1000, lines);
+            Assert.Equal(2000, lines);
         }
 
         [Fact]
