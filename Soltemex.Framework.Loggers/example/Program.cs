@@ -4,7 +4,7 @@ using System.IO;
 namespace Soltemex.Framework.Loggers.Example
 {
     /// <summary>
-    /// dotnet run --project 001_SoltemexFrameworkLoggers/example -- &lt;max&gt; &lt;message&gt;...
+    /// dotnet run --project Soltemex.Framework.Loggers/example -- &lt;max&gt; &lt;message&gt;...
     /// Logs each message through the static Log and keeps the newest max of them as tip messages.
     /// </summary>
     class Program
