@@ -34,7 +34,7 @@ namespace PingUI
         /// <summary>
         /// 连接失败背景
         /// </summary>
-        private static readonly System.Windows.Media.SolidColorBrush dicconnectBrush = new SolidColorBrush(System.Windows.Media.Colors.Red);
+        private static readonly System.Windows.Media.SolidColorBrush disconnectedBrush = new SolidColorBrush(System.Windows.Media.Colors.Red);
         #endregion
 
         public ControlPing()
@@ -68,8 +68,8 @@ namespace PingUI
         /// </summary>
         private void CreateLog()
         {
-            var m_baseDir = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Log");
-            var baseInfo = new System.IO.DirectoryInfo(m_baseDir);
+            var baseDir = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Log");
+            var baseInfo = new System.IO.DirectoryInfo(baseDir);
             if (!baseInfo.Exists)
             {
                 baseInfo.Create();
@@ -78,7 +78,7 @@ namespace PingUI
             log.AppendLogWriter(new Soltemex.Framework.Loggers.TextWriter(new Soltemex.Framework.Loggers.TextLogSetting(() =>
             {
                 var pathInfo = new Soltemex.Framework.Loggers.LogPathInfo();
-                pathInfo.RootPath = m_baseDir;
+                pathInfo.RootPath = baseDir;
                 pathInfo.SubDirectory = DateTime.Now.ToString("yyyy-MM");
                 pathInfo.PrefixFileName = "net-i-[" + this.pingInfo.Ip + "]";
                 return pathInfo;
@@ -119,7 +119,7 @@ namespace PingUI
                         this.labelStatus.Background = connectedBrush;
                         break;
                     case NetStatus.Disconnected:
-                        this.labelStatus.Background = dicconnectBrush;
+                        this.labelStatus.Background = disconnectedBrush;
                         break;
                     default:
                         this.labelStatus.Background = defaultBrush;

@@ -149,35 +149,35 @@ namespace PingUI
                     using (System.IO.StreamReader reader = new System.IO.StreamReader(path, Encoding.UTF8))
                     {
                         string line = null;
-                        int errCount = 0;
+                        int lineNumber = 0;
                         while ((line = reader.ReadLine()) != null)
                         {
-                            // errCount counts every line read, including comments, so the message
-                            // gives the 1-based line number in the file.
-                            errCount++;
+                            // Every line read counts, including comments, so the message gives
+                            // the 1-based line number in the file.
+                            lineNumber++;
                             // Lines starting with // or -- are treated as comments.
                             if (line.StartsWith("//") || line.StartsWith("--"))
                             {
                                 continue;
                             }
-                            var pis = line.Split(',');
+                            var fields = line.Split(',');
                             // A name that contains a comma splits into more than two fields and is
                             // rejected.
-                            if (pis.Length == 2)
+                            if (fields.Length == 2)
                             {
-                                if (this.regex.IsMatch(pis[1]) && System.Net.IPAddress.TryParse(pis[1], out _))
+                                if (this.regex.IsMatch(fields[1]) && System.Net.IPAddress.TryParse(fields[1], out _))
                                 {
-                                    PingInfo pingInfo = new PingInfo { Name = pis[0], Ip = pis[1] };
+                                    PingInfo pingInfo = new PingInfo { Name = fields[0], Ip = fields[1] };
                                     pingInfos.Add(pingInfo);
                                 }
                                 else
                                 {
-                                    System.Windows.MessageBox.Show(string.Format("IP规则不匹配，错误行:{0},错误内容:{1}", errCount, line));
+                                    System.Windows.MessageBox.Show(string.Format("IP规则不匹配，错误行:{0},错误内容:{1}", lineNumber, line));
                                 }
                             }
                             else
                             {
-                                System.Windows.MessageBox.Show(string.Format("文件中存在错误，错误行:{0},错误内容:{1}", errCount, line));
+                                System.Windows.MessageBox.Show(string.Format("文件中存在错误，错误行:{0},错误内容:{1}", lineNumber, line));
                             }
                         }
                         foreach (var pingInfo in pingInfos)
@@ -247,29 +247,29 @@ namespace PingUI
                     using (System.IO.StreamReader reader = new System.IO.StreamReader(path, Encoding.UTF8))
                     {
                         string line = null;
-                        int errCount = 0;
+                        int lineNumber = 0;
                         // Unlike Import, there are no comment lines here, and the first bad line
                         // aborts the load with the current hosts left untouched.
                         while ((line = reader.ReadLine()) != null)
                         {
-                            errCount++;
-                            var pis = line.Split(',');
-                            if (pis.Length == 2)
+                            lineNumber++;
+                            var fields = line.Split(',');
+                            if (fields.Length == 2)
                             {
-                                if (this.regex.IsMatch(pis[1]) && System.Net.IPAddress.TryParse(pis[1], out _))
+                                if (this.regex.IsMatch(fields[1]) && System.Net.IPAddress.TryParse(fields[1], out _))
                                 {
-                                    PingInfo pingInfo = new PingInfo { Name = pis[0], Ip = pis[1] };
+                                    PingInfo pingInfo = new PingInfo { Name = fields[0], Ip = fields[1] };
                                     pingInfos.Add(pingInfo);
                                 }
                                 else
                                 {
-                                    System.Windows.MessageBox.Show(string.Format("IP规则不匹配，错误行:{0},错误内容:{1}", errCount, line));
+                                    System.Windows.MessageBox.Show(string.Format("IP规则不匹配，错误行:{0},错误内容:{1}", lineNumber, line));
                                     return;
                                 }
                             }
                             else
                             {
-                                System.Windows.MessageBox.Show(string.Format("文件中存在错误，错误行:{0},错误内容:{1}", errCount, line));
+                                System.Windows.MessageBox.Show(string.Format("文件中存在错误，错误行:{0},错误内容:{1}", lineNumber, line));
                                 return;
                             }
                         }

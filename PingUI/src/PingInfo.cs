@@ -40,8 +40,8 @@ namespace PingUI
 
         public IPAddress Address { get => address; }
 
-        private IPStatus _IPStatus;
-        public IPStatus IPStatus { get => _IPStatus; set => _IPStatus = value; }
+        private IPStatus ipStatus;
+        public IPStatus IPStatus { get => ipStatus; set => ipStatus = value; }
     }
     public enum NetStatus
     {
