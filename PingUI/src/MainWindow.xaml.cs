@@ -99,7 +99,7 @@ namespace PingUI
 
         private void MenuItemAbout_Click(object sender, RoutedEventArgs e)
         {
-            new WindowAbout() { }.ShowDialog();
+            new WindowAbout().ShowDialog();
         }
 
         private void MenuItemDownload_Click(object sender, RoutedEventArgs e)
@@ -196,7 +196,7 @@ namespace PingUI
 
         private void MenuItemDocument_Click(object sender, RoutedEventArgs e)
         {
-            new WindowDocument() { }.ShowDialog();
+            new WindowDocument().ShowDialog();
         }
 
         private void MenuItemQuit_Click(object sender, RoutedEventArgs e)

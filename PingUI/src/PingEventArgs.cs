@@ -8,7 +8,7 @@ namespace PingUI
     /// </summary>
     public class PingEventArgs : EventArgs
     {
-        #region Membmer
+        #region Member
         /// <summary>
         /// 状态
         /// </summary>

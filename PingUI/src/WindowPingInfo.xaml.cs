@@ -9,7 +9,7 @@ namespace PingUI
     /// </summary>
     public partial class WindowPingInfo : Window
     {
-        #region Membmer
+        #region Member
         /// <summary>
         /// Stays null unless Confirm succeeds, so callers must check DialogResult before reading
         /// PingInfo.
