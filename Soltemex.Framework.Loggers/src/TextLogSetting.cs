@@ -18,9 +18,9 @@ namespace Soltemex.Framework.Loggers
         readonly GetFileNameHandle getFileName;
         string fileName;
 
-        public TextLogSetting(GetFileNameHandle GetFileName)
+        public TextLogSetting(GetFileNameHandle getFileName)
         {
-            this.getFileName = GetFileName;
+            this.getFileName = getFileName;
             fileName = "sys.log";
             // 4 MiB; a writer starts a new file once the current one would reach this size.
             maxFileSize = 4 * 1024 * 1024;
